@@ -6,6 +6,9 @@ namespace DoubleTake
 {
     class Program
     {
+        // dtcl.exe is found here, or where the environment variable DTCL_EXE points
+        static string dtcExeNeeded = Environment.GetEnvironmentVariable("DTCL_EXE") ?? @"C:\Program Files\Double-Take Software\Double-Take\dtcl.exe";
+
         static void Main(string[] args)
         {
             // Element 0 is the program path, so the log goes beside the executable, e.g.
@@ -19,7 +22,6 @@ namespace DoubleTake
             string sCannotCont = "CANNOT-CONTINUE";
             string sFailNoExe = "FAIL COULD-NOT-FIND-EXE ";
             //
-            string dtcExeNeeded = @"C:\Program Files\Double-Take Software\Double-Take\dtcl.exe";
             string dtcExeOnly = "dtcl.exe";
 
             string sSrcIp = "";
@@ -518,8 +520,7 @@ namespace DoubleTake
         // third metod for running DT command and returning result
         public static string runDoubleTakeCmd(string sCMD, string sLoginCmdsPassed)
         {
-            // The executable path here is fixed and matches dtcExeNeeded in Main, so changing one
-            // means changing both.
+            // The executable path is dtcExeNeeded, the same that Main checks.
             string sCMDOut="an error occurred";
             try
             {
@@ -529,7 +530,7 @@ namespace DoubleTake
                 tw.WriteLine(sCMD);
                 // close the stream
                 tw.Close();
-                sCMDOut = runCmd(@"C:\Program Files\Double-Take Software\Double-Take\dtcl.exe", @" -f dtcl-cmd.file");
+                sCMDOut = runCmd(dtcExeNeeded, @" -f dtcl-cmd.file");
             }
             catch (Exception e)
             {
