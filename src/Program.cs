@@ -210,7 +210,7 @@ namespace DoubleTake
                 // The command file sits in the application's base directory and holds the login
                 // lines plus one command; every later run overwrites it in full rather than
                 // appending.
-                TextWriter tw = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "\\dtcl-cmd.file");
+                TextWriter tw = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "dtcl-cmd.file");
                 // write a line of text to the file
                 tw.WriteLine(sCommandsForDoubleTakeToRun);
                 tw.WriteLine(sCMDConnList.Replace("#srcIp#", qt + sSrcIp + qt));
@@ -361,7 +361,7 @@ namespace DoubleTake
                 // need to re-write the command file as it may have been updated to logout or dis-connect from source to report status on target ip
                 try
                 {
-                    TextWriter tw = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "\\dtcl-cmd.file");
+                    TextWriter tw = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "dtcl-cmd.file");
                     // write a line of text to the file
                     tw.WriteLine(sCommandsForDoubleTakeToRun);
                     // on new format only -based of tgt
@@ -442,7 +442,7 @@ namespace DoubleTake
                     sTmp = sTmp + "FAIL Command File was NOT overwritten, ***log into server and overwrite C:\\Program Files\\Double-Take Software\\Double-Take\\dtcl-cmd.file***" + cr;
             }//end of bruntargetstatuschecks section
             //remove dtcl-cmd.file contents
-            if ((RemoveCmdFile()) && (CheckFileContent(AppDomain.CurrentDomain.BaseDirectory + "\\dtcl-cmd.file").Length == 0))
+            if ((RemoveCmdFile()) && (CheckFileContent(AppDomain.CurrentDomain.BaseDirectory + "dtcl-cmd.file").Length == 0))
             {
                 bRemoveCmdOut = true;
                 sTmp = sTmp + cr + "Confirmed that Command File was overwritten" + cr;
@@ -484,6 +484,7 @@ namespace DoubleTake
                 proc1.StartInfo.RedirectStandardOutput = true;
                 proc1.StartInfo.FileName = sCmd1;
                 proc1.StartInfo.Arguments = sArguments;
+                proc1.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
                 try
                 {
                     proc1.Start();
@@ -524,7 +525,7 @@ namespace DoubleTake
             string sCMDOut="an error occurred";
             try
             {
-                TextWriter tw = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "\\dtcl-cmd.file");
+                TextWriter tw = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "dtcl-cmd.file");
                 // write a line of text to the file
                 tw.WriteLine(sLoginCmdsPassed);
                 tw.WriteLine(sCMD);
@@ -567,7 +568,7 @@ namespace DoubleTake
         // attempt to overwrite cmd
             try
             {
-                TextWriter tw = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "\\dtcl-cmd.file");
+                TextWriter tw = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "dtcl-cmd.file");
                 // write a line of text to the file
                 tw.WriteLine();
                 // close the stream
