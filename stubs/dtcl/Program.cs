@@ -49,7 +49,6 @@ namespace DtclStandIn
                     continue;
                 string sVerb = sWords[0].ToLower() + (sWords.Length > 1 ? " " + sWords[1].ToLower() : "");
                 string sArg = sWords.Length > 2 ? sWords[2] : "";
-                string[] conn = lstConns.FirstOrDefault(c => c[0] == sArg);
                 if (sWords[0].ToLower() == "login")
                 {
                     string sPwd;
@@ -73,6 +72,7 @@ namespace DtclStandIn
                 }
                 else if ((sVerb == "status mirror" || sVerb == "status transmit" || sVerb == "status replicate") && sWords.Length == 3)
                 {
+                    string[] conn = lstConns.FirstOrDefault(c => c[0] == sArg);
                     if (conn == null)
                         Out("Connection " + sArg + " not found");
                     else if (sVerb == "status mirror")
