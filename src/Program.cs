@@ -238,6 +238,8 @@ namespace DoubleTake
             { }
             else
             {
+                // clear the login lines from the command file before exiting
+                RemoveCmdFile();
                 WriteToLog(sSaveToLogFullPath, sCommandsForLogging);
                 WriteToLog(sSaveToLogFullPath, "FAIL no connections found after command file was run. Exiting");
                 Console.WriteLine(fail_status);
@@ -274,8 +276,9 @@ namespace DoubleTake
                         bProcessNextLine = true;
                 }   
             }
-            // strip off comma before
-            sTargetConnIDs = sTargetConnIDs.Substring(1, sTargetConnIDs.Length - 1);
+            // strip off comma before, if a line followed the header
+            if (sTargetConnIDs.Length > 0)
+                sTargetConnIDs = sTargetConnIDs.Substring(1, sTargetConnIDs.Length - 1);
             // Blank lines after the header add empty IDs. Trailing ones become trailing commas,
             // and those are removed here.
             sTargetConnIDs = sTargetConnIDs.TrimEnd(',');
@@ -433,7 +436,9 @@ namespace DoubleTake
                 }
                 else
                 {
-                    // This is written straight to the console and is not added to the report text.
+                    // This is written straight to the console and is not added to the report text,
+                    // but the check counts as failed.
+                    bTargetStatusCheck = false;
                     Console.WriteLine(cr + "Cannot continue bad results from running status check on target IP, conid not found cannot compelte this check");
                 }
                 if (RemoveCmdFile())

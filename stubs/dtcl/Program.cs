@@ -84,8 +84,12 @@ namespace DtclStandIn
                 }
                 else if (sVerb == "status target" && sWords.Length == 3)
                 {
-                    Out("ConId Source Target State");
-                    foreach (string[] c in lstConns.Where(c => c[2] == sArg))
+                    var lstRows = lstConns.Where(c => c[2] == sArg).ToList();
+                    if (lstRows.Count == 0)
+                        Out("No connections for " + sArg);
+                    else
+                        Out("ConId Source Target State");
+                    foreach (string[] c in lstRows)
                         Out(c[0] + " " + c[1] + " " + c[2] + " " + c[6]);
                 }
                 else

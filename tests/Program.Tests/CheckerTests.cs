@@ -77,6 +77,7 @@ namespace DoubleTake.Tests
             var (iExit, sOut) = Run(new[] { "/src_ip:127.0.0.1", "/src_pwd:wrong", "/tgt_ip:127.0.0.2", "/tgt_pwd:tgtpwd" });
             Assert.Equal(88, iExit);
             Assert.Contains("FAIL no connections found", sOut);
+            Assert.Equal("", File.ReadAllText(Path.Combine(sDir, "dtcl-cmd.file")).Trim());
         }
 
         [Theory]
@@ -97,6 +98,9 @@ namespace DoubleTake.Tests
             string sOut = Run(With("/fun:s")).sOut;
             Assert.Contains("SUCCESS [OK] 5 127.0.0.1 127.0.0.2 ok", sOut);
             Assert.Contains("FAIL no [OK] 7 127.0.0.1 127.0.0.2 Error", sOut);
+            // no connections to this target: no header in the output, so the check fails
+            sOut = Run(With("/fun:s"), sServers.Replace("127.0.0.1,127.0.0.2,", "127.0.0.1,127.0.0.3,")).sOut;
+            Assert.Contains("RBA START STATUS:\r\n\r\nFAIL", sOut);
         }
 
         [Fact]
