@@ -459,7 +459,7 @@ namespace DoubleTake
             }
             // Every check flag starts true and is only set false by a failed run, so a check that
             // was not requested with /fun counts as passed.
-            if ((bMirrorCheck) && (bTransmitCheck) && ((bReplicateCheck != false)) && (bTargetStatusCheck) && (bRemoveCmdOut))
+            if ((bMirrorCheck) && (bTransmitCheck) && (bReplicateCheck) && (bTargetStatusCheck) && (bRemoveCmdOut))
             {
                 sTmp = success_status + cr + beginDescription + cr + sTmp + endDescription;
             }
